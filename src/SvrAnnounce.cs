@@ -1,0 +1,4 @@
+public class SvrAnnounce
+{
+    public string announcement{ get; set; }
+}

@@ -1,0 +1,4 @@
+public class SvrMaintain
+{
+    public string maintain{ get; set; }
+}
