@@ -350,11 +350,9 @@ public class LuaHelper
         return AndroidPlugin.sdkToken;
     }
 
-    /// <summary>
-    /// Has an empty body, so calls from Lua have no effect.
-    /// </summary>
     public static void StaticBatch(GameObject goObj)
     {
+        StaticBatchingUtility.Combine(goObj);
     }
 
     

@@ -1,5 +1,4 @@
 using System.Net.Sockets;
-using System.Runtime.Remoting.Messaging;
 using UnityEngine;
 using LuaInterface;
 

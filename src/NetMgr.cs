@@ -58,9 +58,11 @@ public class NetMgr {
     // 断开
     public void Disconnect(){
         if (socket == null) return ;
-        // Only the socket is closed; the send and receive threads end when their blocking calls
-        // fail on the closed socket.
+        // The receive thread ends when its blocking call fails on the closed socket; the polling
+        // send thread is stopped.
         socket.Close();
+        if (netThread != null)
+            netThread.Stop();
         socket = null;
     }
     // 发送消息

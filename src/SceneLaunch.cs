@@ -7,7 +7,6 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 public class SceneLaunch : MonoBehaviour 
@@ -25,7 +24,7 @@ public class SceneLaunch : MonoBehaviour
     private string                  status          = string.Empty;
     private int                     version         = 0;
 
-    static string VERSIONSVRURL = "http://203.0.113.8:7051";
+    static string VERSIONSVRURL = Environment.GetEnvironmentVariable("VERSIONSVRURL") ?? "http://203.0.113.8:7051";
     static string ANNOUNCEURL = "/cgi-bin/announce.py";
     static string MAINTAINURL = "/cgi-bin/maintain.py";
     Image imgCover = null;

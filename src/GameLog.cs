@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+public class GameLog
+{
+    static GameLog instance = null;
+
+    public static GameLog Instance()
+    {
+        if (instance == null)
+            instance = new GameLog();
+        return instance;
+    }
+
+    /// <summary>
+    /// Appends a dated line to log.txt in the persistent data folder.
+    /// </summary>
+    public void LogError(string str)
+    {
+        lock (this)
+        {
+            string line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + str + Environment.NewLine;
+            File.AppendAllText(Application.persistentDataPath + "/log.txt", line);
+        }
+    }
+}
