@@ -260,9 +260,12 @@ end";
 
     static int Index(IntPtr L)
     {
-        LuaField? field = FindMember(KLua.FromIntPtr(L), true);
+        KLua lua = KLua.FromIntPtr(L);
+        LuaField? field = FindMember(lua, true);
         if (field != null && field.Value.getter != null)
             return field.Value.getter(L);
+        if (field != null)
+            lua.PushNil();
         return 1;
     }
 

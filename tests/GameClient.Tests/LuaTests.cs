@@ -63,7 +63,7 @@ public class LuaTests
         Assert.Contains("Failed to load sound effect none", output);
         Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d boom", File.ReadAllText(Path.Combine(Persist, "log.txt")));
 
-        Assert.Equal(OperatingSystem.IsLinux() ? "Linux" : null, OperatingSystem.IsLinux() ? Eval("LuaHelper.GetOsType()") : null);
+        Assert.Equal(SystemInfo.operatingSystemFamily.ToString(), Eval("LuaHelper.GetOsType()"));
         string ip = (string)Eval("LuaHelper.GetIP()");
         Assert.True(ip == "" || System.Net.IPAddress.Parse(ip).AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork);
         Assert.Equal("", Eval("(LuaHelper.sdkLogin() or LuaHelper.getSdkUid())"));
