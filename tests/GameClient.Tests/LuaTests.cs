@@ -158,8 +158,13 @@ public class LuaTests
         Assert.Equal("hi|there\0x|7", Eval("got"));
         Assert.Equal(true, Eval("LuaHelper.IsConnected()"));
 
-        Lua("LuaHelper.SendConndNetData(3, '', '')");
-        Until(() => Eval("LuaHelper.IsConnected()") is false);
+        string log = Output(() =>
+        {
+            Lua("LuaHelper.SendConndNetData(3, '', '')");
+            Until(() => Eval("LuaHelper.IsConnected()") is false);
+            Frames(20);
+        });
+        Assert.Contains("End Send Thread", log);
 
         File.Copy(Data("patch.7z"), Path.Combine(ServerData, "patches/patch_1.7z"));
         Lua("LuaHelper.CheckIfHasUpdate(function(has) update = has end)");
