@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using UnityEngine;
 
 public class GameLog
 {
@@ -21,7 +20,7 @@ public class GameLog
         lock (this)
         {
             string line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + str + Environment.NewLine;
-            File.AppendAllText(Application.persistentDataPath + "/log.txt", line);
+            File.AppendAllText(PathUtil.GetPersistentDataPath("/log.txt"), line);
         }
     }
 }

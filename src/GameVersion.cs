@@ -5,7 +5,7 @@ public class GameVersion
 {
     static string VersionFile()
     {
-        return Application.persistentDataPath + "/patches/version.txt";
+        return PathUtil.GetPatchPath("/version.txt");
     }
 
     /// <summary>
