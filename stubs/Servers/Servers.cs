@@ -58,6 +58,7 @@ public static class Servers
     static void Answer(HttpListenerContext context, string data, int port)
     {
         string path = context.Request.Url.AbsolutePath;
+        string patch = Path.Combine(data, "patches", Path.GetFileName(path));
         object answer;
         if (path == "/cgi-bin/announce.py")
             answer = new { announcement = Text(data, "announce.txt") };
@@ -65,9 +66,9 @@ public static class Servers
             answer = new { maintain = Text(data, "maintain.txt") };
         else if (path == "/cgi-bin/version.py")
             answer = Version(data, port, int.Parse(context.Request.QueryString["version"]));
-        else if (path.StartsWith("/patches/") && File.Exists(Path.Combine(data, "patches", Path.GetFileName(path))))
+        else if (path.StartsWith("/patches/") && File.Exists(patch))
         {
-            byte[] file = File.ReadAllBytes(Path.Combine(data, "patches", Path.GetFileName(path)));
+            byte[] file = File.ReadAllBytes(patch);
             context.Response.ContentLength64 = file.Length;
             context.Response.OutputStream.Write(file, 0, file.Length);
             return;

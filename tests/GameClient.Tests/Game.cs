@@ -127,6 +127,11 @@ static class Game
         return ui[path].GetComponent<Text>().text;
     }
 
+    public static void Click(this Dictionary<string, GameObject> ui, string path)
+    {
+        ui[path].GetComponent<Button>().onClick.Invoke();
+    }
+
     // SceneLogin's GameMain running this main.lua from the patch folder.
     public static void StartGame(string mainLua)
     {

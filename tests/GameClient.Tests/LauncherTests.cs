@@ -33,7 +33,7 @@ public class LauncherTests
         Assert.Equal("<b>Welcome</b>", ui.Text("goAnnounce/txtAnnounce"));
         Frames(5);
         Assert.False(InLogin());
-        ui["goAnnounce/btnOk"].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        ui.Click("goAnnounce/btnOk");
         Until(InLogin);
     }
 
@@ -47,7 +47,7 @@ public class LauncherTests
         var ui = Launch();
         Until(() => ui["goDialog"].activeSelf);
         Assert.Contains("total size is <color=green>0K</color>", ui.Text("goDialog/txtContent"));
-        ui["goDialog/btnOk"].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        ui.Click("goDialog/btnOk");
         Until(InLogin);
         Assert.Equal("1.0.3", ui.Text("txtVersion"));
         Assert.Equal(3, GameVersion.GetInstalledPatchVersion());
@@ -61,7 +61,7 @@ public class LauncherTests
         Write(ServerData, "patches/patch_1.7z", "no archive");
         var ui = Launch();
         Until(() => ui["goDialog"].activeSelf);
-        ui["goDialog/btnOk"].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        ui.Click("goDialog/btnOk");
         Until(() => ui.Text("goDialog/txtContent").StartsWith("Failed to decompress package(1/1)"));
         Assert.Contains("failed to decompress. ret -1", File.ReadAllText(Path.Combine(Persist, "log.txt")));
         Assert.Equal(0, GameVersion.GetInstalledPatchVersion());
@@ -93,7 +93,7 @@ public class LauncherTests
             var ui = Launch();
             Until(() => ui.Text("goDialog/txtContent").StartsWith("Failed to connect to server."));
             StartVersionServer();
-            ui["goDialog/btnOk"].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            ui.Click("goDialog/btnOk");
             Until(InLogin);
         }
         finally
