@@ -79,6 +79,9 @@ public static class Player
         Application.persistentDataPath = args[0];
         Application.dataPath = args[1];
         Application.isMobilePlatform = true;
+        // The build's player settings.
+        Application.identifier = "com.example.gameclient";
+        Application.version = "1.0";
         RegisterScenes();
         SceneManager.LoadSceneAsync("SceneLaunch");
 
