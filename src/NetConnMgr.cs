@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net.Sockets;
 using UnityEngine;
 using LuaInterface;
@@ -8,10 +9,11 @@ public class NetConnMgr
 
 	public static int StartLogin(string url, int port, LuaFunction function)
 	{
-        // Wraps the Lua function so the connection layer reports success as a plain bool.
+        // Wraps the Lua function so the connection layer reports success as a plain bool. The
+        // outcome comes on a socket thread, so the call waits for TakeMsg on the main thread.
         NetMgr.ConnectCallback callback = (success =>
         {      
-            function.Call(success);
+            connectCalls.Enqueue(() => function.Call(success));
         });
 
         // Drops any earlier connection first, so only one NetMgr is ever live.
@@ -34,6 +36,7 @@ public class NetConnMgr
     }
 
     private static LuaFunction netHandleMsgFunction;
+    private static ConcurrentQueue<System.Action> connectCalls = new ConcurrentQueue<System.Action>();
 
     public static int Send(byte[] head, byte[] body)
     {
@@ -53,12 +56,16 @@ public class NetConnMgr
     }
 
     /// <summary>
-    /// Drains every queued message until RecvMessage reports a non-zero result. Always returns 0.
+    /// Calls Lua back with the connects' outcomes, then drains every queued message until
+    /// RecvMessage reports a non-zero result. Always returns 0.
     /// </summary>
     public static int TakeMsg()
     {
         int cmd = 0;
         byte[] body = null;
+        System.Action connectCall;
+        while (connectCalls.TryDequeue(out connectCall))
+            connectCall();
 
         while (mgr != null)
         {

@@ -31,7 +31,7 @@ public class NetMgr {
         url = hostName2ip(url);
         IPEndPoint address = new IPEndPoint(IPAddress.Parse(url), port);
 
-        socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        socket = new Socket(address.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
         // Connection completes asynchronously; the return value only says the attempt was started,
         // not that it succeeded.
         socket.BeginConnect(address, new System.AsyncCallback(ConnectCb), null);
@@ -51,8 +51,8 @@ public class NetMgr {
         if(socket.Connected){
             netThread = new NetThread(socket);
         }
-        // Runs on the socket's callback thread, not the main thread, so the Lua callback must not
-        // assume Unity's main thread.
+        // Runs on the socket's callback thread, not the main thread: NetConnMgr's callback only
+        // queues the Lua call for the main thread.
         usrConnectCb(socket.Connected);
     }
     // 断开

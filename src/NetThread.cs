@@ -137,7 +137,9 @@ public class NetThread
         // allocate everything up front.
         byte[] body = new byte[Math.Min(bodyLen, 4096)];
         int received = 0;
-        do
+        error = SocketError.Success;
+        // A frame may carry no body: then nothing is read.
+        while (received < bodyLen)
         {
             if (received == body.Length)
             {
@@ -150,7 +152,7 @@ public class NetThread
                 return null;
             }
             received += ret;
-        } while (received < bodyLen);
+        }
         ret = received;
         return body;
     }

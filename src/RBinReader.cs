@@ -77,10 +77,10 @@ public class RBinReader {
         return Encoding.UTF8.GetString(str);
     }
     public bool Open(string rbinFileName){
-        // Always returns true; a missing file leaves buffer null, and later reads will fail.
+        // False when the file is in neither the patches nor the resources.
         buffer = ResourceMgr.GetFileRawData(rbinFileName);
         pos    = 0;
-        return true;
+        return buffer != null;
     }
     public void Close(){
         buffer = null;

@@ -128,7 +128,7 @@ public class SceneLaunch : MonoBehaviour
         var www = new WWW(VERSIONSVRURL + ANNOUNCEURL);
         yield return www;
 
-        if (string.IsNullOrEmpty(www.text))
+        if (string.IsNullOrEmpty(www.text) || !IsJson(www.text))
         {
             PromptConfirmInfo("Failed to connect to server. Please check your network setting and retry!",
                     () => StartCoroutine(DisplayAnnounceAsync()));
@@ -168,7 +168,7 @@ public class SceneLaunch : MonoBehaviour
         var www = new WWW(url);
         yield return www;
 
-        if (string.IsNullOrEmpty(www.text))
+        if (string.IsNullOrEmpty(www.text) || !IsJson(www.text))
         {
             PromptConfirmInfo("Failed to get game updates. Please check your network setting and retry!",
                 () => StartCoroutine(GetPatchListAsync()));
@@ -199,6 +199,20 @@ public class SceneLaunch : MonoBehaviour
     {
         string url = "/cgi-bin/version.py?version={0}&&platform=android";
         return VERSIONSVRURL + string.Format(url, v );
+    }
+
+    // A proxy's error page, or any other answer that is not JSON, counts as no answer.
+    public static bool IsJson(string text)
+    {
+        try
+        {
+            JsonMapper.ToObject(text);
+            return true;
+        }
+        catch (JsonException)
+        {
+            return false;
+        }
     }
 
     int SumPatchSize(SvrPatchCfg svrPatchCfg, int patchNum)
@@ -285,7 +299,7 @@ public class SceneLaunch : MonoBehaviour
         var www = new WWW(VERSIONSVRURL + MAINTAINURL);
         yield return www;
 
-        if (string.IsNullOrEmpty(www.text)) 
+        if (string.IsNullOrEmpty(www.text) || !IsJson(www.text)) 
         {
             PromptConfirmInfo("Failed to get server status. Please check your network setting and retry!", 
                 () => StartCoroutine(GetPatchListAsync()));

@@ -121,7 +121,7 @@ public class UnityWrap {
 
     public static void SetSliderOnValueChanged(GameObject go, LuaFunction function)
     {
-        if (go == null)
+        if (go == null || function == null)
         {
             return;
         }

@@ -19,7 +19,7 @@ public class UpdateChecker
             string text = www.text;
             www.Dispose();
 
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(text) && SceneLaunch.IsJson(text))
             {
                 var svrPatchCfg = JsonMapper.ToObject<SvrPatchCfg>(text);
                 hasUpdate = (svrPatchCfg.status != SvrStatusType.newest);

@@ -5,7 +5,9 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -58,6 +60,24 @@ static class Game
     public static void StopVersionServer()
     {
         versionServer.Stop();
+    }
+
+    // A proxy's error page in place of the version server, until it is stopped.
+    public static void ServeErrorPage()
+    {
+        StopVersionServer();
+        HttpListener page = versionServer = new HttpListener();
+        page.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
+        page.Start();
+        Task.Run(() =>
+        {
+            while (true)
+            {
+                HttpListenerContext context = page.GetContext();
+                context.Response.OutputStream.Write(Encoding.UTF8.GetBytes("<html>502 Bad Gateway</html>"));
+                context.Response.Close();
+            }
+        });
     }
 
     // Empty folders: no patches installed, nothing served but "newest".

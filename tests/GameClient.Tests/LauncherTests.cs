@@ -95,6 +95,10 @@ public class LauncherTests
             StartVersionServer();
             ui.Click("goDialog/btnOk");
             Until(InLogin);
+
+            ServeErrorPage();
+            ui = Launch();
+            Until(() => ui.Text("goDialog/txtContent").StartsWith("Failed to connect to server."));
         }
         finally
         {

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using garnoNor.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -166,8 +169,43 @@ public class LuaTests
         });
         Assert.Contains("End Send Thread", log);
 
+        // Over IPv6, a first frame with no body; Lua hears of the connect on a frame, not at once.
+        TcpListener v6 = new TcpListener(IPAddress.IPv6Loopback, 0);
+        v6.Start();
+        Lua("connected, got = nil, nil LuaHelper.StartLogin('::1', " + ((IPEndPoint)v6.LocalEndpoint).Port + ", function(ok) connected = ok end)");
+        Assert.True(SpinWait.SpinUntil(v6.Pending, 5000));
+        using (Socket server = v6.AcceptSocket())
+        {
+            Thread.Sleep(100);
+            Assert.Null(Eval("connected"));
+            server.Send(Frame(4));
+            server.Send(Frame(2, 2, (byte)'h', (byte)'i', (byte)'x'));
+            Until(() => Eval("got") != null);
+        }
+        v6.Stop();
+        Assert.Equal((true, "hi|x|1"), (Eval("connected"), Eval("got")));
+
         File.Copy(Data("patch.7z"), Path.Combine(ServerData, "patches/patch_1.7z"));
         Lua("LuaHelper.CheckIfHasUpdate(function(has) update = has end)");
         Until(() => Eval("update") is true);
+        ServeErrorPage();
+        try
+        {
+            Lua("LuaHelper.CheckIfHasUpdate(function(has) update = has end)");
+            Until(() => Eval("update") is false);
+        }
+        finally
+        {
+            StopVersionServer();
+            StartVersionServer();
+        }
+    }
+
+    static byte[] Frame(ushort cmd, params byte[] body)
+    {
+        byte[] frame = new byte[ConnFrameHead.ByteSize + body.Length];
+        new ConnFrameHead { cmd = cmd, bodylen = body.Length }.Pack(frame);
+        body.CopyTo(frame, ConnFrameHead.ByteSize);
+        return frame;
     }
 }
