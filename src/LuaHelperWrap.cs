@@ -143,9 +143,9 @@ public class LuaHelperWrap
 	static int LoadScene(IntPtr L)
 	{
 		LuaScriptMgr.CheckArgsCount(L, 2);
-		string assetName = LuaScriptMgr.GetLuaString(L, 1);
+		string sceneName = LuaScriptMgr.GetLuaString(L, 1);
 		LuaFunction func = LuaScriptMgr.GetLuaFunction(L, 2);
-		LuaHelper.LoadScene(assetName, func);
+		LuaHelper.LoadScene(sceneName, func);
 		return 0;
 	}
 
@@ -189,9 +189,9 @@ public class LuaHelperWrap
 		LuaScriptMgr.CheckArgsCount(L, 2);
 		// GetStringBuffer reads the Lua string as raw bytes, so payloads with embedded zeros
 		// survive, unlike GetLuaString.
-		LuaStringBuffer msgName = LuaScriptMgr.GetStringBuffer(L, 1);
-		LuaStringBuffer data = LuaScriptMgr.GetStringBuffer(L, 2);
-		int result = LuaHelper.SendNetData(msgName, data);
+		LuaStringBuffer head = LuaScriptMgr.GetStringBuffer(L, 1);
+		LuaStringBuffer body = LuaScriptMgr.GetStringBuffer(L, 2);
+		int result = LuaHelper.SendNetData(head, body);
 		LuaScriptMgr.Push(L, result);
 		return 1;
 	}
@@ -200,11 +200,11 @@ public class LuaHelperWrap
 	static int SendConndNetData(IntPtr L)
 	{
 		LuaScriptMgr.CheckArgsCount(L, 3);
-		// The connection id is truncated to int the same way as the port in StartLogin.
-		int connd = (int)LuaScriptMgr.GetNumber(L, 1);
-		LuaStringBuffer msgName = LuaScriptMgr.GetStringBuffer(L, 2);
-		LuaStringBuffer data = LuaScriptMgr.GetStringBuffer(L, 3);
-		int result = LuaHelper.SendConndNetData(connd, msgName, data);
+		// The command is truncated to int the same way as the port in StartLogin.
+		int cmd = (int)LuaScriptMgr.GetNumber(L, 1);
+		LuaStringBuffer head = LuaScriptMgr.GetStringBuffer(L, 2);
+		LuaStringBuffer body = LuaScriptMgr.GetStringBuffer(L, 3);
+		int result = LuaHelper.SendConndNetData(cmd, head, body);
 		LuaScriptMgr.Push(L, result);
 		return 1;
 	}
@@ -263,8 +263,8 @@ public class LuaHelperWrap
 		// The cast fails with an exception when the Lua value is some other Unity object rather
 		// than a GameObject.
 		GameObject go = (GameObject)LuaScriptMgr.GetUnityObject(L, 1, typeof(GameObject));
-		string text = LuaScriptMgr.GetLuaString(L, 2);
-		int result = LuaHelper.SetImageComponent(go, text);
+		string imageFileName = LuaScriptMgr.GetLuaString(L, 2);
+		int result = LuaHelper.SetImageComponent(go, imageFileName);
 		LuaScriptMgr.Push(L, result);
 		return 1;
 	}
@@ -380,8 +380,8 @@ public class LuaHelperWrap
 	static int LogError(IntPtr L)
 	{
 		LuaScriptMgr.CheckArgsCount(L, 1);
-		string format = LuaScriptMgr.GetLuaString(L, 1);
-		LuaHelper.LogError(format);
+		string str = LuaScriptMgr.GetLuaString(L, 1);
+		LuaHelper.LogError(str);
 		return 0;
 	}
 
@@ -391,10 +391,10 @@ public class LuaHelperWrap
 		LuaScriptMgr.CheckArgsCount(L, 3);
 		// All three time values go through the same double-to-int truncation. Lua values beyond
 		// the int range do not fit.
-		int localSecond = (int)LuaScriptMgr.GetNumber(L, 1);
-		int serverSecond = (int)LuaScriptMgr.GetNumber(L, 2);
-		int heartBeatInterval = (int)LuaScriptMgr.GetNumber(L, 3);
-		LuaHelper.SetCurrentServerTime(localSecond, serverSecond, heartBeatInterval);
+		int secondsSinceEpoch = (int)LuaScriptMgr.GetNumber(L, 1);
+		int uSeconds = (int)LuaScriptMgr.GetNumber(L, 2);
+		int timezone = (int)LuaScriptMgr.GetNumber(L, 3);
+		LuaHelper.SetCurrentServerTime(secondsSinceEpoch, uSeconds, timezone);
 		return 0;
 	}
 
@@ -529,8 +529,8 @@ public class LuaHelperWrap
 		Vector3 from = LuaScriptMgr.GetVector3(L, 2);
 		Vector3 to = LuaScriptMgr.GetVector3(L, 3);
 		// Read as a Lua boolean.
-		bool autoDisable = LuaScriptMgr.GetBoolean(L, 4);
-		LuaHelper.ResetTweenPositionFromAndTo(go, from, to, autoDisable);
+		bool isWorldSpace = LuaScriptMgr.GetBoolean(L, 4);
+		LuaHelper.ResetTweenPositionFromAndTo(go, from, to, isWorldSpace);
 		return 0;
 	}
 
@@ -647,9 +647,9 @@ public class LuaHelperWrap
 		LuaScriptMgr.CheckArgsCount(L, 3);
 		GameObject go = (GameObject)LuaScriptMgr.GetUnityObject(L, 1, typeof(GameObject));
 		string text = LuaScriptMgr.GetLuaString(L, 2);
-		// The width limit is truncated to int.
-		int limitW = (int)LuaScriptMgr.GetNumber(L, 3);
-		LuaHelper.SetTextContent(go, text, limitW);
+		// The font size is truncated to int.
+		int fontSize = (int)LuaScriptMgr.GetNumber(L, 3);
+		LuaHelper.SetTextContent(go, text, fontSize);
 		return 0;
 	}
 
@@ -743,11 +743,11 @@ public class LuaHelperWrap
 		// them.
 		LuaScriptMgr.CheckArgsCount(L, 5);
 		string eventName = LuaScriptMgr.GetLuaString(L, 1);
-		string arg1 = LuaScriptMgr.GetLuaString(L, 2);
-		string arg2 = LuaScriptMgr.GetLuaString(L, 3);
-		string arg3 = LuaScriptMgr.GetLuaString(L, 4);
-		string arg4 = LuaScriptMgr.GetLuaString(L, 5);
-		LuaHelper.reportSdk(eventName, arg1, arg2, arg3, arg4);
+		string token = LuaScriptMgr.GetLuaString(L, 2);
+		string arg1 = LuaScriptMgr.GetLuaString(L, 3);
+		string arg2 = LuaScriptMgr.GetLuaString(L, 4);
+		string arg3 = LuaScriptMgr.GetLuaString(L, 5);
+		LuaHelper.reportSdk(eventName, token, arg1, arg2, arg3);
 		return 0;
 	}
 }
