@@ -143,18 +143,17 @@ public class LuaHelper
     public static string XI64ToStr(LuaStringBuffer buff)
     {
         ulong xi64 = System.BitConverter.ToUInt64(buff.buffer, 0);
-        string str = System.Convert.ToString(xi64);
-        return str;
+        return System.Convert.ToString(xi64);
     }
 
     /// <summary>
     /// Inverse of XI64ToStr: parses decimal text into a ulong and returns its 8 raw bytes. Text
     /// that is empty, negative, non-numeric or above ulong range throws from Convert.ToUInt64.
     /// </summary>
-    public static LuaStringBuffer StrI64ToStr(string buff)
+    public static LuaStringBuffer StrI64ToStr(string str)
     {
-        ulong xxxx = System.Convert.ToUInt64(buff);
-        byte[] bytes = System.BitConverter.GetBytes(xxxx);
+        ulong xi64 = System.Convert.ToUInt64(str);
+        byte[] bytes = System.BitConverter.GetBytes(xi64);
         return new LuaStringBuffer(bytes);
     }
 
@@ -288,13 +287,13 @@ public class LuaHelper
         tweenPos.PlayForward();
     }
 
-    public static void ResetTweenPositionFromAndTo(GameObject gameObject, Vector3 FromPos, Vector3 ToPos, bool isWordSpcae)
+    public static void ResetTweenPositionFromAndTo(GameObject gameObject, Vector3 FromPos, Vector3 ToPos, bool isWorldSpace)
     {
         if (gameObject == null) return;
         if (gameObject.GetComponent<garnoNor.UI.TweenPosition>() == null) return;
         garnoNor.UI.TweenPosition tweenPos = gameObject.GetComponent<garnoNor.UI.TweenPosition>();
         // Only sets the tween's fields; it neither restarts nor plays the tween.
-        tweenPos.worldSpace = isWordSpcae;
+        tweenPos.worldSpace = isWorldSpace;
         tweenPos.from = FromPos;
         tweenPos.to = ToPos;
     }
