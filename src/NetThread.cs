@@ -189,7 +189,7 @@ public class NetThread
                 break;
             }
             // 将body加入到recvQ中
-            recvQ.Push(new RecvMsg((int)head.cmd, bodyBuf));
+            recvQ.Push(new RecvMsg(head.cmd, bodyBuf));
         }
         // Only the receive thread clears this flag, so IsConnected turns false when reading stops,
         // even if sending continues.

@@ -344,7 +344,7 @@ public class SceneLaunch : MonoBehaviour
         int totalFileNum = Uncompress.getTotalFilesNum(zipBuffer);
 
         int[] compressRet = { -9999999 };
-        Thread thread = PatchDecompressThread.Start(zipBuffer, patchHome + "/", decompressedFileNum, compressRet);
+        PatchDecompressThread.Start(zipBuffer, patchHome + "/", decompressedFileNum, compressRet);
         while (compressRet[0] == -9999999)
         {
             UpdateLaunchStatus(String.Format("{0} {1}%", statusInfo, decompressedFileNum[0] * 100L/totalFileNum));
@@ -388,10 +388,7 @@ class PatchDecompress
 
     public void Start() 
     {
-        int[] preFileNum = new int[1];
-        int ret = 0;
-        ret = lzma.doDecompress7zip(null, outPath, decompressedFileNum, false, true, null, zipBuffer);
-        compressRet[0] = ret;
+        compressRet[0] = lzma.doDecompress7zip(null, outPath, decompressedFileNum, false, true, null, zipBuffer);
     }
 }
 

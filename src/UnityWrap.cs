@@ -11,7 +11,6 @@ public class UnityWrap {
     public static void UnloadUnusedAssets(){
         UnityEngine.Resources.UnloadUnusedAssets();
     }
-    static AsyncOperation asyncUnloadUnusedAssets;
     public static void ClearCachedSprites()
     {
         CachedSpriteMgr.Clear();

@@ -12,7 +12,6 @@ public class UpdateChecker
         bool hasUpdate = false;
         if (Application.isMobilePlatform) 
         {
-            Int32 version = GameVersion.GetInstalledPatchVersion();
             string url = SceneLaunch.GetPatchListUrl(GameVersion.GetInstalledPatchVersion());
             var www = new WWW(url);
             yield return www;
