@@ -81,9 +81,9 @@ public class NetConnMgr
                     // bytes, which guards the Unpack call.
                     if (body == null || body.Length < 1 || body[0] > body.Length - 1)
                         break;
-                    byte[] head, body2;
-                    NetBizMsg.Unpack(body, out head, out body2);
-                    netHandleMsgFunction.Call(new LuaStringBuffer(head), head.Length, new LuaStringBuffer(body2), body2.Length);
+                    byte[] head, bizBody;
+                    NetBizMsg.Unpack(body, out head, out bizBody);
+                    netHandleMsgFunction.Call(new LuaStringBuffer(head), head.Length, new LuaStringBuffer(bizBody), bizBody.Length);
                     break;
 
                 case 4:

@@ -195,10 +195,10 @@ public class SceneLaunch : MonoBehaviour
                         () => StartCoroutine(DownloadPatch(svrPatchCfg, 0)));
     }
 
-    public static string GetPatchListUrl(int v)
+    public static string GetPatchListUrl(int version)
     {
         string url = "/cgi-bin/version.py?version={0}&&platform=android";
-        return VERSIONSVRURL + string.Format(url, v );
+        return VERSIONSVRURL + string.Format(url, version);
     }
 
     // A proxy's error page, or any other answer that is not JSON, counts as no answer.

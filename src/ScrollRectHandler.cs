@@ -11,9 +11,9 @@ public class ScrollRectHandler : MonoBehaviour, IEventSystemHandler, IEndDragHan
     public ScrollRect ScrollRectcomp;
     LuaFunction dragFun = null;
 
-    public void Init(LuaFunction function1)
+    public void Init(LuaFunction function)
     {
-        dragFun = function1;
+        dragFun = function;
     }
 
     public void OnEndDrag(PointerEventData data)
